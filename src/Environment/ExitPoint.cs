@@ -33,10 +33,10 @@ namespace EvilCorp.Environment
 
         private void OnTriggerEnter(Collider other)
         {
-            if (other.CompareTag("Player"))
+            // While an end screen is up, a further entry starts nothing.
+            if (other.CompareTag("Player") && endScreen == null)
             {
                 GameObject asset = Resources.Load<GameObject>("EndScreen");
-                // Each entry spawns a fresh screen; Restart destroys only the one stored last.
                 endScreen = Instantiate(asset);
 
                 StartCoroutine(Restart(other.GetComponent<Player>()));
