@@ -437,6 +437,7 @@ namespace EvilCorp.Characters
         private void EnterFollowing()
         {
             state = ManagerState.FollowingPlayer;
+            timer = 0;
             HideSpeech();
             ShowChaseSpeech();
         }
