@@ -20,7 +20,6 @@ namespace EvilCorp.Example
         public readonly GameObject Player;
         public readonly GameObject[] Donuts;
         public readonly GameObject[] Managers;
-        public readonly GameObject Exit;
 
         private float time = 0;
 
@@ -53,8 +52,7 @@ namespace EvilCorp.Example
             };
 
             MakeBox("Wall", new Vector3(0, 1, 6), new Vector3(14, 2, 1)).layer = 9;
-            Exit = MakeBox("Exit", new Vector3(0, 0, -6), new Vector3(2, 2, 2));
-            Exit.AddComponent<ExitPoint>();
+            MakeBox("Exit", new Vector3(0, 0, -6), new Vector3(2, 2, 2)).AddComponent<ExitPoint>();
 
             List<GameObject> chaseBubbles = new List<GameObject> { Engine.MakeAsset(MakeBubble("Stop")), Engine.MakeAsset(MakeBubble("Get back here")) };
             Engine.SetField(new GameObject("SpeechList").AddComponent<SpeechList>(), "speech", chaseBubbles);
@@ -80,14 +78,35 @@ namespace EvilCorp.Example
             {
                 switch (key)
                 {
-                    case "wait": break;
-                    case "left": horizontal = -1; break;
-                    case "right": horizontal = 1; break;
-                    case "down": vertical = -1; break;
-                    case "up": vertical = 1; break;
-                    case "space": pressed.Add(KeyCode.Space); break;
-                    case "escape": pressed.Add(KeyCode.Escape); break;
-                    default: return "unknown key: " + key;
+                    case "wait":
+                        break;
+
+                    case "left":
+                        horizontal = -1;
+                        break;
+
+                    case "right":
+                        horizontal = 1;
+                        break;
+
+                    case "down":
+                        vertical = -1;
+                        break;
+
+                    case "up":
+                        vertical = 1;
+                        break;
+
+                    case "space":
+                        pressed.Add(KeyCode.Space);
+                        break;
+
+                    case "escape":
+                        pressed.Add(KeyCode.Escape);
+                        break;
+
+                    default:
+                        return "unknown key: " + key;
                 }
             }
 
