@@ -148,13 +148,13 @@ namespace EvilCorp.Characters
             // The height difference is flattened so the angle and distance checks work on the
             // ground plane.
             offset.y = 0;
-            Vector3 dir2 = offset.normalized;
+            Vector3 playerDirection = offset.normalized;
             float dist = offset.magnitude;
 
-            Ray ray = new Ray(transform.position + Vector3.up, dir2);
+            Ray ray = new Ray(transform.position + Vector3.up, playerDirection);
 
             // If it's close enough and at a wide enough angle
-            if (dist < viewDistance && Vector3.Angle(transform.forward, dir2) < viewRange)
+            if (dist < viewDistance && Vector3.Angle(transform.forward, playerDirection) < viewRange)
             {
                 // A raycast to see if the player is visible without a wall in the way
                 if (!Physics.Raycast(ray, out RaycastHit hit, dist, WallMask))
