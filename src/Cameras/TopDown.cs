@@ -1,4 +1,3 @@
-using EvilCorp.Characters;
 using UnityEngine;
 
 namespace EvilCorp.Cameras
